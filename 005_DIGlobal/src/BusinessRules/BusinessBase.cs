@@ -1,0 +1,131 @@
+using System;
+using System.Data.SqlClient;
+using DI.Global.Managers;
+
+namespace DI.Global.BusinessRules
+{
+	public abstract class BusinessBase
+	{
+		protected ILogManager _logManager;
+		protected ICacheManager _cacheManager;
+		
+		protected delegate object GetObjectDelegate();
+		protected delegate void ExecuteDelegate();
+		protected delegate void FinallyDelegate();
+		
+		protected abstract void InitBusiness();
+		
+		public BusinessBase()
+		{
+			// InitBusiness runs from the base constructor, before derived constructor bodies, and
+			// is where the managers are expected to be assigned.
+			InitBusiness();
+		}
+		
+		protected string CreateCacheKey(string objectName, string objectId)
+		{
+			// Prefixing with the concrete type's GUID keeps keys from different business classes
+			// apart, e.g. "<guid>_Customer_42".
+			return GetType().GUID.ToString() + "_" + objectName + "_" + objectId;
+		}
+
+		#region GetObjectMethod
+		
+		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate)
+		{
+			return GetObjectMethod<T>(getObjectDelegate, null, null, null);
+		}
+		
+		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate)
+		{
+			return GetObjectMethod<T>(getObjectDelegate, finallyDelegate, null, null);
+		}
+		
+		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, string objectName, string objectId)
+		{
+			return GetObjectMethod<T>(getObjectDelegate, null, objectName, objectId);
+		}
+		
+		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate, string objectName, string objectId)
+		{
+			string cacheKey = null;
+			// Caching only applies when both name and id are non-empty; otherwise the delegate
+			// always runs.
+			if (!string.IsNullOrEmpty(objectName) && !string.IsNullOrEmpty(objectId))
+				cacheKey = CreateCacheKey(objectName, objectId);
+			
+			return (T) GetObjectMethod(getObjectDelegate, finallyDelegate, cacheKey);
+		}
+		
+		private object GetObjectMethod(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate, string cacheKey)
+		{
+			object result = null;
+
+			try
+			{
+				if (_cacheManager != null && !string.IsNullOrEmpty(cacheKey))
+					result = _cacheManager.Get(cacheKey);
+				
+				// A null result is never cached, so lookups that find nothing hit the data source
+				// every time.
+				if (result == null)
+					result = getObjectDelegate.DynamicInvoke();
+				
+				if (_cacheManager != null && !string.IsNullOrEmpty(cacheKey) && result != null)
+					_cacheManager.Set(result, cacheKey);
+			}
+			catch (Exception ex) 
+			{
+				// Exceptions are logged and swallowed here, so a failure returns default, and a
+				// value type T makes the cast throw NullReferenceException.
+				if (_logManager != null)
+					_logManager.Write("Exception executing: " + getObjectDelegate.Method.Name, ex);
+			}
+			finally
+			{
+				if (finallyDelegate != null)
+				{
+					finallyDelegate.DynamicInvoke();
+				}
+			}
+
+			return result;
+		}
+		
+		#endregion
+		
+		protected void ExecuteMethod(ExecuteDelegate executeDelegate)
+		{
+			ExecuteMethod(executeDelegate, null);
+		}
+		
+		protected void ExecuteMethod(ExecuteDelegate executeDelegate, FinallyDelegate finallyDelegate)
+		{
+			try
+			{
+				executeDelegate.DynamicInvoke();
+			}
+			catch (SqlException sqlEx)
+			{
+				if (_logManager != null)
+					_logManager.Write("SQLException executing: " + executeDelegate.Method.Name, sqlEx);
+				// Unlike GetObjectMethod, failures are logged and rethrown, losing the original
+				// stack trace.
+				throw sqlEx;
+			}
+			catch (Exception ex)
+			{
+				if (_logManager != null)
+					_logManager.Write("Exception executing: " + executeDelegate.Method.Name, ex);
+				throw ex;
+			}
+			finally
+			{
+				if (finallyDelegate != null)
+				{
+					finallyDelegate.DynamicInvoke();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using VELMEDOR.Core.BusinessRules;
+using VELMEDOR.TestService.BusinessObjects.Contracts;
+using VELMEDOR.TestService.Core.Managers;
+
+namespace VELMEDOR.TestService.BusinessRules
+{
+	/// <summary>
+	/// Business rules for countries; the list is read through the cache.
+	/// </summary>
+	public class CountryBusiness : BusinessBase
+	{
+		private ICountryRepository _repository;
+
+		public CountryBusiness(ICountryRepository repository)
+		{
+			_repository = repository;
+		}
+
+		protected override void InitBusiness()
+		{
+			_logManager = LogManager.Instance;
+			_cacheManager = CacheManager.Instance;
+		}
+
+		public BusinessObjects.Types.DataModel.Country[] GetCountriesList()
+		{
+			// Called without a method name or key, unlike most lookups here.
+			return GetObjectFromCacheMethod<BusinessObjects.Types.DataModel.Country[]>(() => { return _repository.GetCountriesList(); });
+		}
+	}
+}
