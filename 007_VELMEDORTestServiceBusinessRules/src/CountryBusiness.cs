@@ -1,6 +1,6 @@
-using VELMEDOR.Core.BusinessRules;
-using VELMEDOR.TestService.BusinessObjects.Contracts;
-using VELMEDOR.TestService.Core.Managers;
+using DI.Global.BusinessRules;
+using DI.TestService.BusinessObjects.Contracts;
+using VELMEDOR.TestService.Global.Managers;
 
 namespace VELMEDOR.TestService.BusinessRules
 {
@@ -22,10 +22,10 @@ namespace VELMEDOR.TestService.BusinessRules
 			_cacheManager = CacheManager.Instance;
 		}
 
-		public BusinessObjects.Types.DataModel.Country[] GetCountriesList()
+		public DI.TestService.BusinessObjects.Types.DataModel.Country[] GetCountriesList()
 		{
 			// Called without a method name or key, unlike most lookups here.
-			return GetObjectFromCacheMethod<BusinessObjects.Types.DataModel.Country[]>(() => { return _repository.GetCountriesList(); });
+			return GetObjectFromCacheMethod<DI.TestService.BusinessObjects.Types.DataModel.Country[]>(() => { return _repository.GetCountriesList(); });
 		}
 	}
 }

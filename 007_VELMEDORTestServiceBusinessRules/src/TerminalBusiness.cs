@@ -1,7 +1,7 @@
-using VELMEDOR.Core.BusinessRules;
-using VELMEDOR.TestService.BusinessObjects.Contracts;
-using VELMEDOR.TestService.BusinessObjects.Types.DataModel;
-using VELMEDOR.TestService.Core.Managers;
+using DI.Global.BusinessRules;
+using DI.TestService.BusinessObjects.Contracts;
+using DI.TestService.BusinessObjects.Types.DataModel;
+using VELMEDOR.TestService.Global.Managers;
 
 namespace VELMEDOR.TestService.BusinessRules
 {

@@ -1,9 +1,12 @@
+using System.Web.Caching;
+using ConfigService.Cache;
+
 namespace VELMEDOR.TestService.Global.Managers
 {
     /// <summary>
     /// Katmanlarda cache ile ilgili işlemlerin yapılması için yardımcı metotlar.
     /// </summary>
-    public sealed class CacheManager : VELMEDOR.Global.Managers.ICacheManager
+    public sealed class CacheManager : DI.Global.Managers.ICacheManager
     {
         private static readonly CacheManager _instance = new CacheManager();
 
@@ -21,27 +24,27 @@ namespace VELMEDOR.TestService.Global.Managers
 
         #region ICacheManager Members
         /// <summary>
-        /// Stores nothing: Get always returns null, and Set and Remove always report success.
+        /// Items are kept through DistributedCache on this node only, without expiry.
         /// </summary>
         public object Get(string cacheKey)
         {
-            return null;
+            return DistributedCache.GetCacheItem(cacheKey);
         }
         public T Get<T>(string cacheKey)
         {
-            // Get returns null here, so a reference type gets null and a value type T throws on
+            // A missing key gives null, so a reference type gets null and a value type T throws on
             // unboxing.
             return (T)Get(cacheKey);
         }
 
         public bool Set(object value, string cacheKey)
         {
-            return true;
+            return DistributedCache.Insert(false, null, cacheKey, value, null, Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.Normal, null);
         }
 
         public bool Remove(string cacheKey)
         {
-            return true;
+            return DistributedCache.Remove(false, null, cacheKey);
         }
         #endregion
     }

@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Threading;
+using DI.Global.DataAccess;
 
 namespace VELMEDOR.TestService.Global.Managers
 {
     /// <summary>
     /// Katmanlarda genel bilgiler loglanmak ve console'a vs. yazılabilmesi için yardımcı metotlar.
     /// </summary>
-    public sealed class LogManager : VELMEDOR.Global.Managers.ILogManager
+    public sealed class LogManager : DI.Global.Managers.ILogManager
     {
         /// <summary>
         /// One shared instance, created when the class is first used; the private constructor below
@@ -59,6 +62,10 @@ namespace VELMEDOR.TestService.Global.Managers
             {
                 try
                 {
+                    List<SqlParameter> parameters = new List<SqlParameter>();
+                    parameters.Add(new SqlParameter("@Message", message));
+                    parameters.Add(new SqlParameter("@Type", logType.ToString()));
+                    SqlHelper.ExecuteNonQueryStoredProcedure(new SqlConnection(SettingsManager.LogDBConnectionString), "InsertLog", parameters);
                 }
                 catch (Exception ex)
                 {
@@ -75,8 +82,10 @@ namespace VELMEDOR.TestService.Global.Managers
 
         public void WriteOnLastOption(string message, Exception ex)
         {
+            // The last resort when the log database cannot be written: standard error.
             Thread thread = new Thread(delegate()
             {
+                Console.Error.WriteLine(message + Environment.NewLine + ex);
             });
             thread.Start();
         }

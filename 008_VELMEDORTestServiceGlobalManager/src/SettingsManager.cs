@@ -5,7 +5,7 @@ namespace VELMEDOR.TestService.Global.Managers
     /// <summary>
     /// Bu sınıfa uygulamaya özel anahtar ve değerler buraya yazılacak. Bu anahtarlar ve değerler web.config, exe.config, appsettings.config, servicereference gibi alanlarda kullanılabilir.
     /// </summary>
-    public class SettingsManager : VELMEDOR.Global.Managers.SettingsManagerBase
+    public class SettingsManager : DI.Global.Managers.SettingsManagerBase
     {
         static SettingsManager()
         {

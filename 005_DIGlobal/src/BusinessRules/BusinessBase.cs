@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using DI.Global.Managers;
 
@@ -8,6 +9,9 @@ namespace DI.Global.BusinessRules
 	{
 		protected ILogManager _logManager;
 		protected ICacheManager _cacheManager;
+		
+		// The cache keys that each business class has set, kept per type (Type.GUID is not unique under Mono).
+		private static readonly Dictionary<Type, List<string>> _cacheKeys = new Dictionary<Type, List<string>>();
 		
 		protected delegate object GetObjectDelegate();
 		protected delegate void ExecuteDelegate();
@@ -31,22 +35,22 @@ namespace DI.Global.BusinessRules
 
 		#region GetObjectMethod
 		
-		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate)
+		protected T GetObjectFromCacheMethod<T>(GetObjectDelegate getObjectDelegate)
 		{
-			return GetObjectMethod<T>(getObjectDelegate, null, null, null);
+			return GetObjectFromCacheMethod<T>(getObjectDelegate, null, null, null);
 		}
 		
-		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate)
+		protected T GetObjectFromCacheMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate)
 		{
-			return GetObjectMethod<T>(getObjectDelegate, finallyDelegate, null, null);
+			return GetObjectFromCacheMethod<T>(getObjectDelegate, finallyDelegate, null, null);
 		}
 		
-		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, string objectName, string objectId)
+		protected T GetObjectFromCacheMethod<T>(GetObjectDelegate getObjectDelegate, string objectName, string objectId)
 		{
-			return GetObjectMethod<T>(getObjectDelegate, null, objectName, objectId);
+			return GetObjectFromCacheMethod<T>(getObjectDelegate, null, objectName, objectId);
 		}
 		
-		protected T GetObjectMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate, string objectName, string objectId)
+		protected T GetObjectFromCacheMethod<T>(GetObjectDelegate getObjectDelegate, FinallyDelegate finallyDelegate, string objectName, string objectId)
 		{
 			string cacheKey = null;
 			// Caching only applies when both name and id are non-empty; otherwise the delegate
@@ -72,7 +76,10 @@ namespace DI.Global.BusinessRules
 					result = getObjectDelegate.DynamicInvoke();
 				
 				if (_cacheManager != null && !string.IsNullOrEmpty(cacheKey) && result != null)
+				{
 					_cacheManager.Set(result, cacheKey);
+					AddCacheKey(cacheKey);
+				}
 			}
 			catch (Exception ex) 
 			{
@@ -93,6 +100,40 @@ namespace DI.Global.BusinessRules
 		}
 		
 		#endregion
+		
+		/// <summary>
+		/// Removes every cache entry that this business class has made, so the next lookups read
+		/// the data source again.
+		/// </summary>
+		protected void RemoveRelatedDataFromCache()
+		{
+			List<string> cacheKeys;
+
+			lock (_cacheKeys)
+			{
+				if (_cacheManager == null || !_cacheKeys.TryGetValue(GetType(), out cacheKeys))
+					return;
+
+				foreach (string cacheKey in cacheKeys)
+					_cacheManager.Remove(cacheKey);
+
+				cacheKeys.Clear();
+			}
+		}
+		
+		private void AddCacheKey(string cacheKey)
+		{
+			List<string> cacheKeys;
+
+			lock (_cacheKeys)
+			{
+				if (!_cacheKeys.TryGetValue(GetType(), out cacheKeys))
+					_cacheKeys[GetType()] = cacheKeys = new List<string>();
+
+				if (!cacheKeys.Contains(cacheKey))
+					cacheKeys.Add(cacheKey);
+			}
+		}
 		
 		protected void ExecuteMethod(ExecuteDelegate executeDelegate)
 		{

@@ -263,8 +263,23 @@ namespace DI.Global.DataAccess
 		{									
 			if (outputFields != null && outputFields.Length > 0)
 			{
+				SqlParameter parameter;
+
 				foreach (string parameterName in outputFields)
-					parameters.Find(p => p.ParameterName.EndsWith(parameterName)).Direction = ParameterDirection.InputOutput;
+				{
+					parameter = parameters.Find(p => p.ParameterName.EndsWith(parameterName));
+
+					// A null field (a new entity's RowVersion) has no parameter yet: it only comes back.
+					if (parameter == null)
+					{
+						parameter = new SqlParameter("@" + parameterName, null);
+						parameter.Size = -1;
+						parameter.Direction = ParameterDirection.Output;
+						parameters.Add(parameter);
+					}
+					else
+						parameter.Direction = ParameterDirection.InputOutput;
+				}
 			}
 		}
 

@@ -20,9 +20,7 @@ namespace DI.TestService.BusinessObjects.Types
     [DataMember]
     public Guid ReferenceID { get { return _ReferenceID; } set { _ReferenceID = value; } }
 
-    /// <summary>
-    /// Has no [DataMember], so DataContractSerializer leaves it out of the message.
-    /// </summary>
+    [DataMember]
     public string ResultCode { get { return _ResultCode; } set { _ResultCode = value; } }
 
     [DataMember]

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Reflection;
 using System.Data;
+using System.Runtime.Serialization;
 using DI.Global.Attributes;
 
 namespace DI.Global.Types.DataModel
 {
+	[DataContract]
 	public class EntityBase
 	{
 		/// <summary>

@@ -1,11 +1,16 @@
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace DI.Global.Types.Filters
 {
+	[DataContract]
 	public class FilterBase
 	{
+		[DataMember]
 		public int? PageIndex { get; set; }
+		[DataMember]
 		public int? PageSize { get; set; }
+		[DataMember]
 		public string OrderBy { get; set; }
 		
 		/// <summary>

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
-using DI.Core.Attributes;
-using DI.Core.Types.DataModel;
+using DI.Global.Attributes;
+using DI.Global.Types.DataModel;
 
 namespace DI.TestService.BusinessObjects.Types.DataModel
 {

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using System.Data;
-using DI.Core.Attributes;
-using DI.Core.Types.DataModel;
+using DI.Global.Attributes;
+using DI.Global.Types.DataModel;
 
 namespace DI.TestService.BusinessObjects.Types.DataModel
 {

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using DI.Core.Types.Filters;
+using DI.Global.Types.Filters;
 using DI.TestService.BusinessObjects.Types.DataModel;
 
 namespace DI.TestService.BusinessObjects.Types.Filters
