@@ -88,23 +88,24 @@ CREATE FUNCTION "GetCustomerByName"("Name" text) RETURNS SETOF "Customers" LANGU
 CREATE FUNCTION "GetCustomersList"() RETURNS SETOF "Customers" LANGUAGE sql AS $$
   SELECT * FROM "Customers" ORDER BY "Id" $$;
 
--- "Type" is CustomerFilter.Type: the CustomerSize value (0 None, 1 Small, 2 Medium, 3 Large).
+-- The customers that a CustomerFilter's criteria match; "Type" is CustomerFilter.Type, the
+-- CustomerSize value (0 None, 1 Small, 2 Medium, 3 Large).
+CREATE FUNCTION "CustomersByFilter"("Id" bigint, "Name" text, "Type" int, "City" text,
+  "State" text, "CountryCode" text, "ContactName" text) RETURNS SETOF "Customers" LANGUAGE sql AS $$
+  SELECT * FROM "Customers"
+  WHERE ($1 IS NULL OR "Id" = $1) AND ($2 IS NULL OR "Name" = $2)
+    AND ($3 IS NULL OR "Size" = (ARRAY['None', 'Small', 'Medium', 'Large'])[$3 + 1])
+    AND ($4 IS NULL OR "City" = $4) AND ($5 IS NULL OR "State" = $5)
+    AND ($6 IS NULL OR "CountryCode" = $6) AND ($7 IS NULL OR "ContactName" = $7) $$;
+
 CREATE FUNCTION "GetCustomersListByFilter"("Id" bigint DEFAULT NULL, "Name" text DEFAULT NULL,
   "Type" int DEFAULT NULL, "City" text DEFAULT NULL, "State" text DEFAULT NULL,
   "CountryCode" text DEFAULT NULL, "ContactName" text DEFAULT NULL, "PageIndex" int DEFAULT NULL,
   "PageSize" int DEFAULT NULL, "OrderBy" text DEFAULT NULL)
 RETURNS TABLE("TotalRows" int, "Rows" refcursor) LANGUAGE plpgsql AS $$
 BEGIN
-  SELECT count(*) INTO "TotalRows" FROM "Customers" c
-  WHERE ($1 IS NULL OR c."Id" = $1) AND ($2 IS NULL OR c."Name" = $2)
-    AND ($3 IS NULL OR c."Size" = (ARRAY['None', 'Small', 'Medium', 'Large'])[$3 + 1])
-    AND ($4 IS NULL OR c."City" = $4) AND ($5 IS NULL OR c."State" = $5)
-    AND ($6 IS NULL OR c."CountryCode" = $6) AND ($7 IS NULL OR c."ContactName" = $7);
-  OPEN "Rows" FOR SELECT * FROM "Customers" c
-  WHERE ($1 IS NULL OR c."Id" = $1) AND ($2 IS NULL OR c."Name" = $2)
-    AND ($3 IS NULL OR c."Size" = (ARRAY['None', 'Small', 'Medium', 'Large'])[$3 + 1])
-    AND ($4 IS NULL OR c."City" = $4) AND ($5 IS NULL OR c."State" = $5)
-    AND ($6 IS NULL OR c."CountryCode" = $6) AND ($7 IS NULL OR c."ContactName" = $7)
+  SELECT count(*) INTO "TotalRows" FROM "CustomersByFilter"($1, $2, $3, $4, $5, $6, $7);
+  OPEN "Rows" FOR SELECT * FROM "CustomersByFilter"($1, $2, $3, $4, $5, $6, $7) c
   ORDER BY CASE WHEN $10 = 'Name' THEN c."Name" END, c."Id"
   OFFSET coalesce($8, 0) * coalesce($9, 0) LIMIT $9;
   RETURN NEXT;
@@ -155,21 +156,23 @@ CREATE FUNCTION "GetMerchantByCode"("Code" text) RETURNS SETOF "Merchants" LANGU
 CREATE FUNCTION "GetMerchantsList"() RETURNS SETOF "Merchants" LANGUAGE sql AS $$
   SELECT * FROM "Merchants" ORDER BY "Id" $$;
 
--- MerchantFilter.Id is a plain long, always sent: 0 means any.
+-- The merchants that a MerchantFilter's criteria match; its Id is a plain long, always sent:
+-- 0 means any.
+CREATE FUNCTION "MerchantsByFilter"("Id" bigint, "Name" text, "Type" int, "CanProcessSale" boolean,
+  "CanProcessCredit" boolean, "CustomerId" bigint) RETURNS SETOF "Merchants" LANGUAGE sql AS $$
+  SELECT * FROM "Merchants"
+  WHERE (coalesce($1, 0) = 0 OR "Id" = $1) AND ($2 IS NULL OR "Name" = $2)
+    AND ($3 IS NULL OR "Type" = $3) AND ($4 IS NULL OR "CanProcessSale" = $4)
+    AND ($5 IS NULL OR "CanProcessCredit" = $5) AND ($6 IS NULL OR "CustomerId" = $6) $$;
+
 CREATE FUNCTION "GetMerchantsListByFilter"("Id" bigint DEFAULT NULL, "Name" text DEFAULT NULL,
   "Type" int DEFAULT NULL, "CanProcessSale" boolean DEFAULT NULL, "CanProcessCredit" boolean DEFAULT NULL,
   "CustomerId" bigint DEFAULT NULL, "PageIndex" int DEFAULT NULL, "PageSize" int DEFAULT NULL,
   "OrderBy" text DEFAULT NULL)
 RETURNS TABLE("TotalRows" int, "Rows" refcursor) LANGUAGE plpgsql AS $$
 BEGIN
-  SELECT count(*) INTO "TotalRows" FROM "Merchants" m
-  WHERE (coalesce($1, 0) = 0 OR m."Id" = $1) AND ($2 IS NULL OR m."Name" = $2)
-    AND ($3 IS NULL OR m."Type" = $3) AND ($4 IS NULL OR m."CanProcessSale" = $4)
-    AND ($5 IS NULL OR m."CanProcessCredit" = $5) AND ($6 IS NULL OR m."CustomerId" = $6);
-  OPEN "Rows" FOR SELECT * FROM "Merchants" m
-  WHERE (coalesce($1, 0) = 0 OR m."Id" = $1) AND ($2 IS NULL OR m."Name" = $2)
-    AND ($3 IS NULL OR m."Type" = $3) AND ($4 IS NULL OR m."CanProcessSale" = $4)
-    AND ($5 IS NULL OR m."CanProcessCredit" = $5) AND ($6 IS NULL OR m."CustomerId" = $6)
+  SELECT count(*) INTO "TotalRows" FROM "MerchantsByFilter"($1, $2, $3, $4, $5, $6);
+  OPEN "Rows" FOR SELECT * FROM "MerchantsByFilter"($1, $2, $3, $4, $5, $6) m
   ORDER BY CASE WHEN $9 = 'Name' THEN m."Name" END, m."Id"
   OFFSET coalesce($7, 0) * coalesce($8, 0) LIMIT $8;
   RETURN NEXT;
