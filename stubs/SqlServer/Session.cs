@@ -128,8 +128,8 @@ namespace SqlServerStandIn
                 return;
             }
             response.EnvChange(1, w => w.BVarChar(database));
-            // Collation: Latin1_General, case-insensitive (the client needs one for nvarchar parameters).
-            response.EnvChange(7, w => w.Bytes(5, 0x09, 0x04, 0xD0, 0x00, 0x34));
+            // The client needs a collation for nvarchar parameters.
+            response.EnvChange(7, w => { w.Bytes(5); w.Bytes(Tokens.Collation); });
             Tokens loginAck = new Tokens();
             loginAck.Bytes(1, 0x74, 0x00, 0x00, 0x04);
             loginAck.BVarChar("SQL Server stand-in");

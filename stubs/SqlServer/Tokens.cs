@@ -10,6 +10,8 @@ namespace SqlServerStandIn
     {
         /// <summary>Types whose values carry a one-byte length; the others (text, bytes) two bytes.</summary>
         private static readonly Type[] FixedLengthTypes = { typeof(long), typeof(int), typeof(short), typeof(bool), typeof(decimal), typeof(DateTime) };
+        /// <summary>Latin1_General, case-insensitive: the collation of the login and of every text column.</summary>
+        public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
         private readonly MemoryStream _buffer = new MemoryStream();
 
         public byte[] ToArray() { return _buffer.ToArray(); }
@@ -74,7 +76,7 @@ namespace SqlServerStandIn
             UShort(columns.Count);
             foreach (int i in columns)
             {
-                scales[i] = (byte)result.Rows.Select(r => r[i] is decimal ? (decimal.GetBits((decimal)r[i])[3] >> 16) & 0xFF : 0).DefaultIfEmpty(0).Max();
+                scales[i] = result.Rows.Select(r => Scale(r[i])).DefaultIfEmpty((byte)0).Max();
                 Bytes(0, 0, 0, 0, 0x01, 0x00);
                 TypeInfo(result.FieldTypes[i], scales[i]);
                 BVarChar(result.Names[i]);
@@ -90,7 +92,7 @@ namespace SqlServerStandIn
 
         public void ReturnValue(int ordinal, string name, Type type, object value)
         {
-            byte scale = (byte)(value is decimal ? (decimal.GetBits((decimal)value)[3] >> 16) & 0xFF : 0);
+            byte scale = Scale(value);
             Bytes(0xAC);
             UShort(ordinal);
             BVarChar(name);
@@ -108,7 +110,13 @@ namespace SqlServerStandIn
             else if (type == typeof(decimal)) Bytes(0x6A, 17, 38, scale);
             else if (type == typeof(DateTime)) Bytes(0x6F, 8);
             else if (type == typeof(byte[])) { Bytes(0xA5); UShort(8000); }
-            else { Bytes(0xE7); UShort(8000); Bytes(0x09, 0x04, 0xD0, 0x00, 0x34); }
+            else { Bytes(0xE7); UShort(8000); Bytes(Collation); }
+        }
+
+        /// <summary>The number of decimal places of a decimal; 0 for anything else.</summary>
+        private static byte Scale(object value)
+        {
+            return (byte)(value is decimal ? (decimal.GetBits((decimal)value)[3] >> 16) & 0xFF : 0);
         }
 
         private void Value(Type type, object value, byte scale)
