@@ -84,14 +84,14 @@ namespace Tests
             Assert.Equal(customer.Id, business.GetCustomerByName(customer.Name).Id);
             Assert.Contains(business.GetCustomersList(), c => c.Id == customer.Id);
 
-            byte[] oldRowVersion = customer.RowVersion;
-            customer.City = "Izmir";
-            Assert.True(business.Update(customer));
-            Assert.NotEqual(oldRowVersion, customer.RowVersion);
+            byte[] oldRowVersion = loaded.RowVersion;
+            loaded.City = "Izmir";
+            Assert.True(business.Update(loaded));
+            Assert.NotEqual(oldRowVersion, loaded.RowVersion);
             Assert.Equal("Izmir", business.GetCustomerByName(customer.Name).City);
 
-            customer.RowVersion = oldRowVersion;
-            Exception conflict = Assert.ThrowsAny<Exception>(() => business.Update(customer));
+            loaded.RowVersion = oldRowVersion;
+            Exception conflict = Assert.ThrowsAny<Exception>(() => business.Update(loaded));
             Assert.Equal("Concurrency Violation Encountered", conflict.GetBaseException().Message);
 
             Customer single = NewCustomer(), first = NewCustomer(), second = NewCustomer();

@@ -220,7 +220,8 @@ namespace DI.Global.DataAccess
 		
 		/// <summary>
 		/// Each non-null public property becomes "@" plus the property name, so property names must
-		/// match procedure parameter names.
+		/// match procedure parameter names. A property holding a related entity (an EntityBase or an
+		/// array of them) is not sent.
 		/// </summary>
 		private List<SqlParameter> GetParametersList(object obj)
 		{
@@ -237,7 +238,7 @@ namespace DI.Global.DataAccess
 				{
 					value = item.GetValue(obj, null);
 					
-					if (value != null)
+					if (value != null && !(value is EntityBase) && !(value is EntityBase[]))
 					{				
 						parameterName = string.Format("@{0}", item.Name);
 												
