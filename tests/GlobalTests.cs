@@ -74,12 +74,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AFailedLookupIsLoggedAndGivesNull()
+        public void AFailedLookupIsLoggedAndThrown()
         {
             SettingsManager.LOGDB_CONNECTIONSTRING = null;
             StringWriter error = Db.CaptureStandardError();
 
-            Assert.Null(_business.GetCustomer(-_id));
+            Assert.Equal("lookup failed -" + _id, Assert.Throws<InvalidOperationException>(() => _business.GetCustomer(-_id)).Message);
 
             Db.WaitFor(() => error.ToString().Contains("lookup failed"));
             Assert.Contains("Exception executing", error.ToString());

@@ -73,7 +73,7 @@ namespace DI.Global.BusinessRules
 				// A null result is never cached, so lookups that find nothing hit the data source
 				// every time.
 				if (result == null)
-					result = getObjectDelegate.DynamicInvoke();
+					result = getObjectDelegate();
 				
 				if (_cacheManager != null && !string.IsNullOrEmpty(cacheKey) && result != null)
 				{
@@ -83,10 +83,10 @@ namespace DI.Global.BusinessRules
 			}
 			catch (Exception ex) 
 			{
-				// Exceptions are logged and swallowed here, so a failure returns default, and a
-				// value type T makes the cast throw NullReferenceException.
+				// Exceptions are logged and rethrown, so a failure is not taken for "not found".
 				if (_logManager != null)
 					_logManager.Write("Exception executing: " + getObjectDelegate.Method.Name, ex);
+				throw;
 			}
 			finally
 			{
@@ -144,14 +144,13 @@ namespace DI.Global.BusinessRules
 		{
 			try
 			{
-				executeDelegate.DynamicInvoke();
+				executeDelegate();
 			}
 			catch (SqlException sqlEx)
 			{
 				if (_logManager != null)
 					_logManager.Write("SQLException executing: " + executeDelegate.Method.Name, sqlEx);
-				// Unlike GetObjectMethod, failures are logged and rethrown, losing the original
-				// stack trace.
+				// Failures are logged and rethrown, losing the original stack trace.
 				throw sqlEx;
 			}
 			catch (Exception ex)

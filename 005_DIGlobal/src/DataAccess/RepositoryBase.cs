@@ -268,7 +268,7 @@ namespace DI.Global.DataAccess
 
 				foreach (string parameterName in outputFields)
 				{
-					parameter = parameters.Find(p => p.ParameterName.EndsWith(parameterName));
+					parameter = parameters.Find(p => p.ParameterName == "@" + parameterName);
 
 					// A null field (a new entity's RowVersion) has no parameter yet: it only comes back.
 					if (parameter == null)
@@ -292,7 +292,7 @@ namespace DI.Global.DataAccess
 				
 				foreach (string parameterName in outputFields)
 				{
-					outputParameterValue = parameters.Find(p => p.ParameterName.EndsWith(parameterName)).Value;				
+					outputParameterValue = parameters.Find(p => p.ParameterName == "@" + parameterName).Value;				
 					// DBNull returned for a field is passed to SetValue unchanged, which fails for
 					// non-nullable or reference properties that cannot take DBNull.
 					entity.GetType().GetProperty(parameterName).SetValue(entity, outputParameterValue, null);
@@ -316,9 +316,7 @@ namespace DI.Global.DataAccess
 
 			try
 			{
-				// DynamicInvoke wraps exceptions from the delegate in TargetInvocationException,
-				// so callers see that type, not the SqlException.
-				result = executeQueryDelegate.DynamicInvoke();
+				result = executeQueryDelegate();
 			}
 			catch (Exception ex)
 			{
@@ -345,7 +343,7 @@ namespace DI.Global.DataAccess
 		{
 			try
 			{
-				executeNonQueryDelegate.DynamicInvoke();
+				executeNonQueryDelegate();
 			}
 			catch (Exception ex)
 			{
