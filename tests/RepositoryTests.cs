@@ -116,8 +116,11 @@ namespace Tests
             filter.City = city;
             filter.PageSize = 2;
             filter.PageIndex = 1;
-            Assert.Equal(customers[2].Id, Assert.Single(business.GetCustomersListByFilter(filter, out totalRows)).Id);
-            Assert.Equal(3, totalRows);
+            for (int call = 0; call < 2; call++)
+            {
+                Assert.Equal(customers[2].Id, Assert.Single(business.GetCustomersListByFilter(filter, out totalRows)).Id);
+                Assert.Equal(3, totalRows);
+            }
 
             filter = new CustomerFilter();
             filter.City = city;

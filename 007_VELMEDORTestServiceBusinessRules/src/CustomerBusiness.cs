@@ -49,9 +49,8 @@ namespace VELMEDOR.TestService.BusinessRules
             // A lambda cannot assign an out parameter, so the count goes through a local first.
             int totalResult = 0;
             Customer[] result = GetObjectFromCacheMethod<Customer[]>(() => { return _repository.GetCustomersListByFilter(filter, out totalResult); }, "GetCustomersListByFilter", filter.ToString());
-            // On a cache hit the repository is not called and totalResult stays 0, so totalRows
-            // can be 0 even when rows come back.
-            totalRows = totalResult;
+            // The count is cached beside the rows, so a cache hit, which skips the repository, gives it too.
+            totalRows = GetObjectFromCacheMethod<int>(() => { return totalResult; }, "GetCustomersListByFilterTotalRows", filter.ToString());
             return result;
         }
 
