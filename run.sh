@@ -37,6 +37,6 @@ for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$SQLSERVER_PORT") 2>/dev/nul
 
 case "$mode" in
   test) dotnet test tests/Tests.csproj --no-build ;;
-  start) mono 014_VELMEDORTestServiceHost/bin/Debug/net48/VELMEDOR.TestService.Host.exe & host=$!; wait "$host" ;;
+  start) mono VELMEDOR.TestService.Host/bin/Debug/net48/VELMEDOR.TestService.Host.exe & host=$!; wait "$host" ;;
   *) echo "usage: ./run.sh test|start" >&2; exit 2 ;;
 esac
