@@ -170,7 +170,7 @@ namespace DI.Global.DataAccess
 			                      {
 			                      	// Values are joined as text, e.g. {3, 7, 12} becomes "3,7,12";
 			                      	// the procedure must split the string itself.
-			                      	string ids = string.Join(",", new List<object>(valuesList).ConvertAll(Convert => Convert.ToString()).ToArray());
+			                      	string ids = string.Join(",", new List<object>(valuesList).ConvertAll(value => value.ToString()).ToArray());
 			                      	_parameters = new List<SqlParameter>();
 			              			_parameters.Add(new SqlParameter());
 			              			_parameters[0].SqlDbType = SqlDbType.NVarChar;
