@@ -22,13 +22,8 @@ namespace ConfigService.Cache
 
         public static object GetCacheItem(string key)
         {
-            object value = null;
-
             // Returns null when the key is absent or the item has expired or been evicted.
-            value = System.Web.HttpRuntime.Cache[key];
-
-            return value;
-            
+            return System.Web.HttpRuntime.Cache[key];
         }
 
 
@@ -86,12 +81,12 @@ namespace ConfigService.Cache
             {
                 if (sendRemote)
                 {
-                    RemoteNotifications r = new RemoteNotifications(ServiceConfigurationHelper.ServiceConfigHelper.MasterServiceSelfHost._settingsInstance);
-                    string id = (string)ConfigUtility.reflectGetField(ServiceConfigurationHelper.ServiceConfigHelper.MasterServiceSelfHost._settingsInstance, "HOST_NAME_IDENTIFIER");
-                    string configName = (string)ConfigUtility.reflectGetField(ServiceConfigurationHelper.ServiceConfigHelper.MasterServiceSelfHost._settingsInstance, "CONFIG_SERVICENAME_IDENTIFIER");
+                    RemoteNotifications remoteNotifications = new RemoteNotifications(ServiceConfigHelper.MasterServiceSelfHost._settingsInstance);
+                    string id = (string)ConfigUtility.reflectGetField(ServiceConfigHelper.MasterServiceSelfHost._settingsInstance, "HOST_NAME_IDENTIFIER");
+                    string configName = (string)ConfigUtility.reflectGetField(ServiceConfigHelper.MasterServiceSelfHost._settingsInstance, "CONFIG_SERVICENAME_IDENTIFIER");
                     // The result of the cluster send becomes the return value, so a caller can get
                     // false even though the local cache was already changed above.
-                    return r.sendCacheItemToClusterMembers(id, configName, objectToCache, itemInfo, itemInfo.Action);
+                    return remoteNotifications.sendCacheItemToClusterMembers(id, configName, objectToCache, itemInfo, itemInfo.Action);
                 }
             }
 
