@@ -1,5 +1,6 @@
 using DI.Global.BusinessRules;
 using DI.TestService.BusinessObjects.Contracts;
+using DI.TestService.BusinessObjects.Types.DataModel;
 using VELMEDOR.TestService.Global.Managers;
 
 namespace VELMEDOR.TestService.BusinessRules
@@ -22,10 +23,10 @@ namespace VELMEDOR.TestService.BusinessRules
 			_cacheManager = CacheManager.Instance;
 		}
 
-		public DI.TestService.BusinessObjects.Types.DataModel.Country[] GetCountriesList()
+		public Country[] GetCountriesList()
 		{
 			// Called without a method name or key, unlike most lookups here.
-			return GetObjectFromCacheMethod<DI.TestService.BusinessObjects.Types.DataModel.Country[]>(() => { return _repository.GetCountriesList(); });
+			return GetObjectFromCacheMethod<Country[]>(() => { return _repository.GetCountriesList(); });
 		}
 	}
 }
